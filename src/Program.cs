@@ -1,0 +1,32 @@
+using System;
+using ShpLib.Tool;
+using System.Windows.Forms;
+
+namespace ShpLib
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            try
+            {
+                CoordTransTest ts = new CoordTransTest();
+                ts.Test();
+                LSWBDataProcess l = new LSWBDataProcess();
+                // Called with no destination folder, so the shapefile is cleaned in place.
+                l.Do(@"C:\Users\Administrator\Desktop\lswb20190123\lswbpoly.shp", @"C:\Users\Administrator\Desktop\数据库中找不到的文保单位.csv");
+            }
+            catch (Exception ex)
+            {
+
+                // Any exception from the test or the cleanup ends here; the message is only read
+                // into a local and nothing is shown or rethrown.
+                String errMsg = ex.Message;
+            }
+        }
+    }
+}
