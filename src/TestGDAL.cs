@@ -51,13 +51,8 @@ namespace ShpLib
                 //用来循环的Feature对象
                 OSGeo.OGR.Feature curGeo = null;
 
-                // These locals and the circle geometry are built and exported only for inspection;
-                // the loop never reads them.
-                double[] aRadius = new double[3];
+                // i counts the features that the loop reads.
                 int i = 0;
-                Geometry g = Geometry.CreateFromWkt("CIRCLE(28 77 3000)");
-                String wtk0 = "";
-                g.ExportToWkt(out wtk0);
                 while ((curGeo = pLayer.GetNextFeature()) != null)
                 {
                     i++;
