@@ -202,6 +202,7 @@ namespace OSGeo.OGR
         }
     }
 
+    /// <summary>A layer's definition; owner keeps the layer, and so its data source, from being freed first.</summary>
     public class FeatureDefn
     {
         internal readonly IntPtr handle;
