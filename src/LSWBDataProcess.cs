@@ -74,6 +74,7 @@ namespace ShpLib
         }
         public void Do(string sourceFileFullName, string csv, string dstFolder="")
         {
+            DataSource pDataSource = null;
             try
             {
                 Tool.DataTableHelper dt = new Tool.DataTableHelper();
@@ -129,7 +130,7 @@ namespace ShpLib
                 }
 
                 // Update mode (1) is required for DeleteFeature and REPACK.
-                DataSource pDataSource = oDriver.Open(strVectorFile, 1);
+                pDataSource = oDriver.Open(strVectorFile, 1);
 
                 if (pDataSource == null)
                 {
@@ -174,6 +175,10 @@ namespace ShpLib
             }
             catch(Exception ex)
             {
+                if (pDataSource != null)
+                {
+                    pDataSource.Dispose();
+                }
                 System.Windows.Forms.MessageBox.Show(ex.Message);
             }
 

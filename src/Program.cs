@@ -31,9 +31,8 @@ namespace ShpLib
             catch (Exception ex)
             {
 
-                // Any exception from the test or the cleanup ends here; the message is only read
-                // into a local and nothing is shown or rethrown.
-                String errMsg = ex.Message;
+                // Any exception from the test or the cleanup ends here and is shown.
+                MessageBox.Show(ex.Message);
             }
         }
     }

@@ -364,10 +364,10 @@ namespace ShpLib
             {
                 if (null == method) return;
 
-                // The result folder is created under dstFolder even when dstFolder is empty,
-                // before the source is checked.
+                // The result folder is created under a given dstFolder before the source is
+                // checked.
                 string dirPath = dstFolder + "\\" + System.IO.Path.GetFileName(sourceFileFullName);
-                if (!System.IO.Directory.Exists(dirPath)) System.IO.Directory.CreateDirectory(dirPath);
+                if (dstFolder != "" && !System.IO.Directory.Exists(dirPath)) System.IO.Directory.CreateDirectory(dirPath);
 
                 if (!System.IO.Directory.Exists(sourceFileFullName)) return;
                 if (dstFolder == "")
@@ -541,7 +541,7 @@ namespace ShpLib
                 if (null == method) return;
 
                 string dirPath = dstFolder + "\\" + System.IO.Path.GetFileName(sourceFileFullName);
-                if (!System.IO.Directory.Exists(dirPath)) System.IO.Directory.CreateDirectory(dirPath);
+                if (dstFolder != "" && !System.IO.Directory.Exists(dirPath)) System.IO.Directory.CreateDirectory(dirPath);
 
                 if (!System.IO.Directory.Exists(sourceFileFullName)) return;
                 if (dstFolder == "")
@@ -811,7 +811,7 @@ namespace ShpLib
                     Buffer.BlockCopy(BitConverter.GetBytes(y), 0, shapeBuffer, (int)offset + 8, 8);
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
         }
         #endregion
 
@@ -864,7 +864,7 @@ namespace ShpLib
                 binaryWriter.Close();
                 fileSteram.Close();
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { MessageBox.Show(ex.Message); }
 
         }
     }

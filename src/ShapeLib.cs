@@ -288,7 +288,7 @@ namespace ShpLib
                 }
 
                 // open data source 
-                DataSource oDS = oDriver.Open(fileFullName, 1);
+                DataSource oDS = oDriver.Open(fileFullName, 0);
 
                 if (oDS == null)
                 {
@@ -512,6 +512,7 @@ namespace ShpLib
         /// <param name="geoPoints"></param>
         public static void CreateMAXInfoShp(string fileFullName, List<Dictionary<string, Object>> fieldValueDictionary, List<Point3> geoPoints)
         {
+            DataSource oDS = null;
             try
             {
                 string strVectorFileName = "ESRI Shapefile";
@@ -538,7 +539,7 @@ namespace ShpLib
                 }
 
                 // open data source 
-                DataSource oDS = oDriver.Open(fileFullName, 1);
+                oDS = oDriver.Open(fileFullName, 1);
 
                 if (oDS == null)
                 {
@@ -607,6 +608,10 @@ namespace ShpLib
             }
             catch (Exception e)
             {
+                if (oDS != null)
+                {
+                    oDS.Dispose();
+                }
                 MessageBox.Show(e.Message);
             }
         }
@@ -689,11 +694,11 @@ namespace ShpLib
                 //清空图层中的所有要素
                 int featureConut = oLayer.GetFeatureCount(1);
                 // Existing rows are cleared before writing, so each call replaces the layer's
-                // contents. The loop always deletes FID 0 and re-counts; it only ends if deleting
-                // 0 removes a row each time, and otherwise it never terminates.
+                // contents. Each pass deletes the first remaining row by its own FID and re-counts.
                 while (oLayer.GetFeatureCount(1) > 0)
                 {
-                    oLayer.DeleteFeature(0);
+                    oLayer.ResetReading();
+                    oLayer.DeleteFeature(oLayer.GetNextFeature().GetFID());
                 }
                 // create feature
                 Feature feature = new Feature(oLayer.GetLayerDefn());

@@ -12,6 +12,7 @@ namespace ShpLib
     {
         public void TEST(string sourceFileFullName, string dstFolder = "")
         {
+            DataSource pDataSource = null;
             try
             {
                 string shpFile = "";
@@ -37,7 +38,7 @@ namespace ShpLib
                     System.Windows.Forms.MessageBox.Show("Driver Error");
                 }
 
-                DataSource pDataSource = oDriver.Open(shpFile, 1);
+                pDataSource = oDriver.Open(shpFile, 1);
 
                 if (pDataSource == null)
                 {
@@ -75,6 +76,10 @@ namespace ShpLib
             }
             catch (Exception ex)
             {
+                if (pDataSource != null)
+                {
+                    pDataSource.Dispose();
+                }
                 System.Windows.Forms.MessageBox.Show(ex.Message);
             }
 
