@@ -783,12 +783,13 @@ namespace ShpLib
                 uint blen = (uint)bufferLen;//最大不幸者为此数据
                 // Header size for a multipart shape buffer: 16 for type and count fields, 4 per
                 // part index, 32 for the extent, 16 per x/y point. Example: 2 parts, 10 points
-                // gives 16+8+32+160 = 216 bytes; anything in the buffer past that offset is
-                // treated as curve data.
+                // gives 16+8+32+160 = 216 bytes; in a shape with curves, what lies past that
+                // offset is treated as curve data.
                 uint index = (uint)(16 + numParts * 4 + 32 + 16 * numPts);
-                // A buffer no longer than the plain part/point layout has no curve segments, so
-                // nothing is changed.
-                if (blen <= index) return;//非曲线
+                // Only a shape type with the curves flag (0x20000000) has curve segments; z and m
+                // values follow the points of any other, and a buffer no longer than the plain
+                // part/point layout has none either, so nothing is changed.
+                if ((BitConverter.ToInt32(shapeBuffer, 0) & 0x20000000) == 0 || blen <= index) return;//非曲线
                 // The tail is read as fixed 28-byte records; a remainder smaller than 28 bytes is
                 // dropped by the integer division. Example: blen 272 with index 216 leaves 56
                 // bytes, which is 2 records.

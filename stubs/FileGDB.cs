@@ -325,11 +325,11 @@ namespace Esri.FileGDB
             {
                 switch (BitConverter.ToInt32(shapeBuffer, 0) & 0xFF)
                 {
-                    case 1: case 11: case 21: return ShapeType.Point;
-                    case 3: case 13: case 23: return ShapeType.Polyline;
-                    case 5: case 15: case 25: return ShapeType.Polygon;
-                    case 8: case 18: case 28: return ShapeType.Multipoint;
-                    case 31: return ShapeType.Multipatch;
+                    case 1: case 9: case 11: case 21: return ShapeType.Point;
+                    case 3: case 10: case 13: case 23: return ShapeType.Polyline;
+                    case 5: case 15: case 19: case 25: return ShapeType.Polygon;
+                    case 8: case 18: case 20: case 28: return ShapeType.Multipoint;
+                    case 31: case 32: return ShapeType.Multipatch;
                     default: return ShapeType.Null;
                 }
             }

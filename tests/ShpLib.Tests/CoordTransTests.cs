@@ -71,10 +71,10 @@ namespace ShpLib.Tests
         {
             string folder = TestData.NewFolder();
             File.WriteAllLines(Path.Combine(folder, "parks.csv"), new[] { "NAME,WKT", "迎泽公园,\"POLYGON((0 0,0 10,10 10,0 0))\"", "汾河公园,\"POLYGON((20 20,20 30,30 30,20 20))\"" });
-            File.WriteAllLines(Path.Combine(folder, "roads.csv"), new[] { "LABEL,WKT", "迎泽大街,\"LINESTRING(0 0,5 5,10 0)\"" });
+            File.WriteAllLines(Path.Combine(folder, "roads.csv"), new[] { "LABEL,WKT", "迎泽大街,\"LINESTRING Z (0 0 7,5 5 8,10 0 9)\"" });
             string gdb = Path.Combine(folder, "city.gdb");
             TestData.Run("ogr2ogr", "-f OpenFileGDB -oo KEEP_GEOM_COLUMNS=NO -a_srs EPSG:4547 -nlt POLYGON city.gdb parks.csv", folder);
-            TestData.Run("ogr2ogr", "-f OpenFileGDB -update -oo KEEP_GEOM_COLUMNS=NO -a_srs EPSG:4547 -nlt LINESTRING -lco FEATURE_DATASET=transport city.gdb roads.csv", folder);
+            TestData.Run("ogr2ogr", "-f OpenFileGDB -update -oo KEEP_GEOM_COLUMNS=NO -a_srs EPSG:4547 -nlt LINESTRINGZ -lco FEATURE_DATASET=transport city.gdb roads.csv", folder);
             string before = TestData.Features(gdb);
             string dst = TestData.NewFolder();
 
@@ -88,12 +88,12 @@ namespace ShpLib.Tests
             }
 
             string result = Path.Combine(dst, "city.gdb");
-            Assert.Contains("Layer: parks (Multi Polygon)\nGroup transport:\n  Layer: roads (Multi Line String)", TestData.Run("ogrinfo", "-ro \"" + result + "\""));
+            Assert.Contains("Layer: parks (Multi Polygon)\nGroup transport:\n  Layer: roads (3D Multi Line String)", TestData.Run("ogrinfo", "-ro \"" + result + "\""));
             string shifted = TestData.Features(result);
             Assert.Equal(3, Regex.Matches(shifted, "OGRFeature").Count);
             Assert.Contains("NAME (String) = 迎泽公园\n  MULTIPOLYGON (((100 200,100 210,110 210,100 200)))", shifted);
             Assert.Contains("NAME (String) = 汾河公园\n  MULTIPOLYGON (((120 220,120 230,130 230,120 220)))", shifted);
-            Assert.Contains("LABEL (String) = 迎泽大街\n  MULTILINESTRING ((100 200,105 205,110 200))", shifted);
+            Assert.Contains("LABEL (String) = 迎泽大街\n  MULTILINESTRING Z ((100 200 7,105 205 8,110 200 9))", shifted);
             Assert.Contains("ID[\"EPSG\",4547]", TestData.Run("ogrinfo", "-ro -so \"" + result + "\" roads"));
             Assert.Equal(before, TestData.Features(gdb));
         }
