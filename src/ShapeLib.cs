@@ -34,13 +34,13 @@ namespace ShpLib
                 SharpMap.GdalConfiguration.ConfigureOgr();
 
                 // Registers all OGR drivers so that the shapefile driver can be found by name.
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
                 Ogr.RegisterAll();
                 //设置自适应中文编码
                 Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 // Failures here only show a message and execution continues, so a null driver,
                 // data source or layer leads to a NullReferenceException that the catch reports.
                 if (oDriver == null)
@@ -165,13 +165,13 @@ namespace ShpLib
                 {
                     CreateMAXPropertyShpCZ(fileFullName);
                 }
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
                 Ogr.RegisterAll();
                 //设置自适应中文编码
                 Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -275,13 +275,13 @@ namespace ShpLib
                 if (!File.Exists(fileFullName))
                     return;
 
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
                 Ogr.RegisterAll();
                 //设置自适应中文编码
                 Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -394,13 +394,13 @@ namespace ShpLib
                 SharpMap.GdalConfiguration.ConfigureGdal();
                 SharpMap.GdalConfiguration.ConfigureOgr();
 
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
                 Ogr.RegisterAll();
                 //设置自适应中文编码
                 Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -515,7 +515,7 @@ namespace ShpLib
             DataSource oDS = null;
             try
             {
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
                 if (!File.Exists(fileFullName))
                 {
                     CreateMAXInfoShp(fileFullName);
@@ -532,7 +532,7 @@ namespace ShpLib
                 Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -654,7 +654,7 @@ namespace ShpLib
             {
                 // PGeo is the OGR driver for Access personal geodatabases; it needs the Access
                 // database driver to be installed on the machine.
-                string strVectorFileName = "PGeo";
+                string strDriverName = "PGeo";
                 if (!File.Exists(fileFullName))
                 {
                     CreateMAXInfoMDB(fileFullName);
@@ -673,7 +673,7 @@ namespace ShpLib
                 Gdal.SetConfigOption("GDAL_FILENAME_IS_UTF8", "YES");
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -755,14 +755,14 @@ namespace ShpLib
         /// </summary>
         internal void CreateShpTest()
         {
-            string strVectorFileName = "ESRI Shapefile";
+            string strDriverName = "ESRI Shapefile";
 
             //设置自适应中文编码
             Ogr.RegisterAll();
             Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
             // get driver
-            Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+            Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
                 MessageBox.Show("Driver Error");
@@ -819,13 +819,13 @@ namespace ShpLib
         {
             String path = @"D:\2015\建筑物属性测试数据2015\ll.shp";
 
-            string strVectorFileName = "ESRI Shapefile";
+            string strDriverName = "ESRI Shapefile";
             Ogr.RegisterAll();
             //设置自适应中文编码
             Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
             // get driver
-            Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+            Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
                 MessageBox.Show("Driver Error");
@@ -895,10 +895,10 @@ namespace ShpLib
 
             string path = shpFileName;
 
-            string strVectorFileName = "ESRI Shapefile";
+            string strDriverName = "ESRI Shapefile";
 
             // get driver
-            Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+            Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
                 MessageBox.Show("Driver Error");
@@ -1013,10 +1013,10 @@ namespace ShpLib
 
                 string path = openFileDialog.FileName;
 
-                string strVectorFileName = "ESRI Shapefile";
+                string strDriverName = "ESRI Shapefile";
 
                 // get driver
-                Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+                Driver oDriver = Ogr.GetDriverByName(strDriverName);
                 if (oDriver == null)
                 {
                     MessageBox.Show("Driver Error");
@@ -1121,9 +1121,9 @@ namespace ShpLib
             Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
             string path = shpFile;//输入shp文件的名称
-            string strVectorFileName = "ESRI Shapefile";
+            string strDriverName = "ESRI Shapefile";
             //driver的驱动名称，不同的数据源不同名称
-            Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+            Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
                 MessageBox.Show("Driver Error");
@@ -1562,8 +1562,8 @@ namespace ShpLib
 
             Gdal.SetConfigOption("GDAL_FILENAME_IS_UTF8", "YES");
 
-            string path = shpFileName; string strVectorFileName = "ESRI Shapefile";
-            Driver oDriver = Ogr.GetDriverByName(strVectorFileName);
+            string path = shpFileName; string strDriverName = "ESRI Shapefile";
+            Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
                 MessageBox.Show("Driver Error");
