@@ -85,50 +85,50 @@ namespace ShpLib
         /// </summary>
         private void ShpFileCopy(string filePath, string dstFolder)
         {
-            string dstFileName = System.IO.Path.GetFileNameWithoutExtension(filePath);
-            string SrcFilePath = System.IO.Path.GetDirectoryName(filePath);
+            string shpName = System.IO.Path.GetFileNameWithoutExtension(filePath);
+            string sourceFolder = System.IO.Path.GetDirectoryName(filePath);
             // Copying onto itself would fail, so a matching folder is skipped; the comparison
             // ignores case.
-            if (SrcFilePath.ToLower() == dstFolder.ToLower()) return;
+            if (sourceFolder.ToLower() == dstFolder.ToLower()) return;
             #region 拷贝坐标转换所需ShapeFile要素数据及相关文件
-            string shpFileName = SrcFilePath + "\\" + dstFileName + ".shp";
-            string shpFileName_dst = dstFolder + "\\" + dstFileName + ".shp";
+            string shpFileName = sourceFolder + "\\" + shpName + ".shp";
+            string shpFileName_dst = dstFolder + "\\" + shpName + ".shp";
             if (System.IO.File.Exists(shpFileName))
             {
                 System.IO.File.Copy(shpFileName, shpFileName_dst, true);
             }
-            string dbfFileName = SrcFilePath + "\\" + dstFileName + ".dbf";
-            string dbfFileName_dst = dstFolder + "\\" + dstFileName + ".dbf";
+            string dbfFileName = sourceFolder + "\\" + shpName + ".dbf";
+            string dbfFileName_dst = dstFolder + "\\" + shpName + ".dbf";
             if (System.IO.File.Exists(dbfFileName))
             {
                 System.IO.File.Copy(dbfFileName, dbfFileName_dst, true);
             }
-            string sbnFileName = SrcFilePath + "\\" + dstFileName + ".sbn";
-            string sbnFileName_dst = dstFolder + "\\" + dstFileName + ".sbn";
+            string sbnFileName = sourceFolder + "\\" + shpName + ".sbn";
+            string sbnFileName_dst = dstFolder + "\\" + shpName + ".sbn";
             if (System.IO.File.Exists(sbnFileName))
             {
                 System.IO.File.Copy(sbnFileName, sbnFileName_dst, true);
             }
-            string sbxFileName = SrcFilePath + "\\" + dstFileName + ".sbx";
-            string sbxFileName_dst = dstFolder + "\\" + dstFileName + ".sbx";
+            string sbxFileName = sourceFolder + "\\" + shpName + ".sbx";
+            string sbxFileName_dst = dstFolder + "\\" + shpName + ".sbx";
             if (System.IO.File.Exists(sbxFileName))
             {
                 System.IO.File.Copy(sbxFileName, sbxFileName_dst, true);
             }
-            string shxFileName = SrcFilePath + "\\" + dstFileName + ".shx";
-            string shxFileName_dst = dstFolder + "\\" + dstFileName + ".shx";
+            string shxFileName = sourceFolder + "\\" + shpName + ".shx";
+            string shxFileName_dst = dstFolder + "\\" + shpName + ".shx";
             if (System.IO.File.Exists(shxFileName))
             {
                 System.IO.File.Copy(shxFileName, shxFileName_dst, true);
             }
-            string prjFileName = SrcFilePath + "\\" + dstFileName + ".prj";
-            string prjFileName_dst = dstFolder + "\\" + dstFileName + ".prj";
+            string prjFileName = sourceFolder + "\\" + shpName + ".prj";
+            string prjFileName_dst = dstFolder + "\\" + shpName + ".prj";
             if (System.IO.File.Exists(prjFileName))
             {
                 System.IO.File.Copy(prjFileName, prjFileName_dst, true);
             }
-            string shpfileXmlFileName = SrcFilePath + "\\" + dstFileName + ".shp.xml";
-            string shpfileXmlFileName_dst = dstFolder + "\\" + dstFileName + ".shp.xml";
+            string shpfileXmlFileName = sourceFolder + "\\" + shpName + ".shp.xml";
+            string shpfileXmlFileName_dst = dstFolder + "\\" + shpName + ".shp.xml";
             if (System.IO.File.Exists(shpfileXmlFileName))
             {
                 System.IO.File.Copy(shpfileXmlFileName, shpfileXmlFileName_dst, true);
@@ -558,10 +558,10 @@ namespace ShpLib
                     string spatialReferenceXML = "";
                     // The part before the last backslash is the parent feature dataset path; it is
                     // empty for a feature class at the root.
-                    string xmlPath = fc.Remove(fc.LastIndexOf('\\'));//父目录结点
-                    if (xmlPath != "")
+                    string parentPath = fc.Remove(fc.LastIndexOf('\\'));//父目录结点
+                    if (parentPath != "")
                     {
-                        string xml = geodatabase.GetDatasetDefinition(xmlPath, "Feature Dataset");//获取父目录xml定义
+                        string xml = geodatabase.GetDatasetDefinition(parentPath, "Feature Dataset");//获取父目录xml定义
                         System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
                         doc.LoadXml(xml);
                         // ChildNodes[1] skips the XML declaration node to reach the root element.
@@ -594,22 +594,22 @@ namespace ShpLib
                     var root1 = xmlDoc.ChildNodes[1];
                     var catalogPath = root1.SelectSingleNode("CatalogPath");
                     var name = root1.SelectSingleNode("Name");
-                    var pN = root1.SelectSingleNode("ExtensionProperties/PropertyArray");
+                    var propertyArray = root1.SelectSingleNode("ExtensionProperties/PropertyArray");
                     var sr = root1.SelectSingleNode("SpatialReference");
                     // For a root-level class the table's own spatial reference is kept.
                     if (spatialReferenceXML == "") spatialReferenceXML = sr.InnerXml;
                     sr.InnerXml = spatialReferenceXML;
 
-                    catalogPath.InnerText = xmlPath;
+                    catalogPath.InnerText = parentPath;
                     name.InnerText = fcNameTmp;
                     // Clearing the extension properties lets the copy be created as a plain
                     // feature class under the temporary name.
-                    if (pN != null) pN.InnerXml = "";
+                    if (propertyArray != null) propertyArray.InnerXml = "";
 
                     Esri.FileGDB.Table newTable = null;
                     try
                     {
-                        newTable = geodatabase.CreateTable(xmlDoc.InnerXml, xmlPath);
+                        newTable = geodatabase.CreateTable(xmlDoc.InnerXml, parentPath);
                         string definition2 = newTable.Definition;
                     }
                     catch (Exception e1)
