@@ -113,7 +113,6 @@ namespace ShpLib
                 SharpMap.GdalConfiguration.ConfigureGdal();
                 SharpMap.GdalConfiguration.ConfigureOgr();
 
-                string strVectorFile = shpFile;
                 string strDriverName = "ESRI Shapefile";
                 OSGeo.OGR.Ogr.RegisterAll();
 
@@ -130,7 +129,7 @@ namespace ShpLib
                 }
 
                 // Update mode (1) is required for DeleteFeature and REPACK.
-                pDataSource = oDriver.Open(strVectorFile, 1);
+                pDataSource = oDriver.Open(shpFile, 1);
 
                 if (pDataSource == null)
                 {

@@ -381,7 +381,7 @@ namespace ShpLib
                 Esri.FileGDB.Geodatabase geodatabase = Esri.FileGDB.Geodatabase.Open(dirPath);
 
                 List<string> lstFC = GetAllFeatureClass(geodatabase, "\\");
-                int index = 0; ;
+                int index = 0;
                 foreach (string fc in lstFC)
                 {
                     index++;
@@ -552,7 +552,7 @@ namespace ShpLib
                 CopyEntireDir(sourceFileFullName, dirPath);//Copy gdb数据
                 geodatabase = Esri.FileGDB.Geodatabase.Open(dirPath);
                 List<string> lstFC = GetAllFeatureClass(geodatabase, "\\");
-                int index = 0; ;
+                int index = 0;
                 foreach (string fc in lstFC)
                 {
                     string spatialReferenceXML = "";
@@ -775,8 +775,6 @@ namespace ShpLib
             try
             {
                 double x, y, z;
-                int numParts = numPart;
-                int numPts = numPoints;
                 int offJudge = 0;
                 // inUseLength is cut down to 32 bits here, so the offsets below assume a buffer
                 // under 4 GB.
@@ -785,7 +783,7 @@ namespace ShpLib
                 // part index, 32 for the extent, 16 per x/y point. Example: 2 parts, 10 points
                 // gives 16+8+32+160 = 216 bytes; in a shape with curves, what lies past that
                 // offset is treated as curve data.
-                uint index = (uint)(16 + numParts * 4 + 32 + 16 * numPts);
+                uint index = (uint)(16 + numPart * 4 + 32 + 16 * numPoints);
                 // Only a shape type with the curves flag (0x20000000) has curve segments; z and m
                 // values follow the points of any other, and a buffer no longer than the plain
                 // part/point layout has none either, so nothing is changed.

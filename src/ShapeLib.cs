@@ -893,8 +893,6 @@ namespace ShpLib
 
             Gdal.SetConfigOption("GDAL_FILENAME_IS_UTF8", "YES");
 
-            string path = shpFileName;
-
             string strDriverName = "ESRI Shapefile";
 
             // get driver
@@ -906,7 +904,7 @@ namespace ShpLib
             }
 
             // open data source 
-            DataSource oDS = oDriver.Open(path, 0);
+            DataSource oDS = oDriver.Open(shpFileName, 0);
 
             if (oDS == null)
             {
@@ -1120,7 +1118,6 @@ namespace ShpLib
             Gdal.SetConfigOption("GDAL_FILENAME_IS_UTF8", "YES");
             Gdal.SetConfigOption("SHAPE_ENCODING", "");
 
-            string path = shpFile;//输入shp文件的名称
             string strDriverName = "ESRI Shapefile";
             //driver的驱动名称，不同的数据源不同名称
             Driver oDriver = Ogr.GetDriverByName(strDriverName);
@@ -1131,7 +1128,7 @@ namespace ShpLib
             }
 
             // open data source 
-            DataSource oDS = oDriver.Open(path, 0);
+            DataSource oDS = oDriver.Open(shpFile, 0);
             if (oDS == null)
             {
                 MessageBox.Show("DataSource Creation Error");
@@ -1153,7 +1150,7 @@ namespace ShpLib
             oLayer.ResetReading();
             oFeature = oLayer.GetNextFeature();
 
-            while ((oFeature != null))
+            while (oFeature != null)
             {
                 GrayBox poly = new GrayBox();
 
@@ -1562,7 +1559,7 @@ namespace ShpLib
 
             Gdal.SetConfigOption("GDAL_FILENAME_IS_UTF8", "YES");
 
-            string path = shpFileName; string strDriverName = "ESRI Shapefile";
+            string strDriverName = "ESRI Shapefile";
             Driver oDriver = Ogr.GetDriverByName(strDriverName);
             if (oDriver == null)
             {
@@ -1571,7 +1568,7 @@ namespace ShpLib
             }
 
             // open data source 
-            DataSource oDS = oDriver.Open(path, 0);
+            DataSource oDS = oDriver.Open(shpFileName, 0);
 
             if (oDS == null)
             {
@@ -1611,7 +1608,7 @@ namespace ShpLib
             }
 
 
-            while ((oFeature != null))
+            while (oFeature != null)
             {
                 Geometry geo = oFeature.GetGeometryRef();
                 wkbGeometryType t = geo.GetGeometryType();
