@@ -77,14 +77,14 @@ namespace ShpLib
             DataSource pDataSource = null;
             try
             {
-                Tool.DataTableHelper dt = new Tool.DataTableHelper();
-                DataTable csvdt = dt.OpenCSV(csv);
-                HashSet<String> _csvs = new HashSet<string>();
+                DataTableHelper dataTableHelper = new DataTableHelper();
+                DataTable csvdt = dataTableHelper.OpenCSV(csv);
+                HashSet<String> csvIds = new HashSet<string>();
 
                 for (int i = 0; i < csvdt.Rows.Count; i++)
                 {
                     // Duplicate IDs collapse in the set; an empty CSV deletes every feature.
-                    _csvs.Add(csvdt.Rows[i]["id"].ToString());
+                    csvIds.Add(csvdt.Rows[i]["id"].ToString());
                 }
                 //找csv中有的 比如100%是true的那么这种不用删除
                 //找csv中没有的 100%是false的需要删除
@@ -148,10 +148,10 @@ namespace ShpLib
                 // 删除文保工程里面的ID
                 while ((curGeo = pLayer.GetNextFeature()) != null)
                 {
-                    string IDNAME = curGeo.GetFieldAsString("OBJECT_ID");
+                    string objectId = curGeo.GetFieldAsString("OBJECT_ID");
                     // Features whose OBJECT_ID is listed in the CSV are kept; comparison is exact,
                     // case-sensitive string equality on the text form of both values.
-                    if (_csvs.Contains(IDNAME))
+                    if (csvIds.Contains(objectId))
                     {
                         continue;
                     }

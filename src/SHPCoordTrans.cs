@@ -850,8 +850,8 @@ namespace ShpLib
                 fileStreamRead.Close();
 
                 // Opened a second time for writing, only after the reader has been closed.
-                System.IO.FileStream fileSteram = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite);
-                System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(fileSteram);
+                System.IO.FileStream fileStreamWrite = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.ReadWrite);
+                System.IO.BinaryWriter binaryWriter = new System.IO.BinaryWriter(fileStreamWrite);
                 // Only the 2D box is overwritten; the Z and M ranges in the header are left as
                 // they were.
                 binaryWriter.Seek(boundMinX, System.IO.SeekOrigin.Begin);
@@ -861,7 +861,7 @@ namespace ShpLib
                 binaryWriter.Write(maxY);
                 binaryWriter.Flush();
                 binaryWriter.Close();
-                fileSteram.Close();
+                fileStreamWrite.Close();
             }
             catch (Exception ex) { MessageBox.Show(ex.Message); }
 

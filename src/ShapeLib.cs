@@ -89,7 +89,7 @@ namespace ShpLib
                 projectname.SetWidth(50);
                 FieldDefn propertyunit = new FieldDefn("CQDW", FieldType.OFTString);
                 propertyunit.SetWidth(50);
-                FieldDefn totalnumfloorsn = new FieldDefn("FWZCS", FieldType.OFTInteger);
+                FieldDefn totalnumfloors = new FieldDefn("FWZCS", FieldType.OFTInteger);
                 FieldDefn groundnumfloors = new FieldDefn("DSCS", FieldType.OFTInteger);
                 FieldDefn undergroundnumfloors = new FieldDefn("DXCS", FieldType.OFTInteger);
                 FieldDefn buildingheight = new FieldDefn("JZGD", FieldType.OFTReal);
@@ -119,7 +119,7 @@ namespace ShpLib
                 oLayer.CreateField(buildingstate, 1);
                 oLayer.CreateField(projectname, 1);
                 oLayer.CreateField(propertyunit, 1);
-                oLayer.CreateField(totalnumfloorsn, 1);
+                oLayer.CreateField(totalnumfloors, 1);
                 oLayer.CreateField(groundnumfloors, 1);
                 oLayer.CreateField(undergroundnumfloors, 1);
                 oLayer.CreateField(buildingheight, 1);
@@ -1065,12 +1065,12 @@ namespace ShpLib
                             poly.pts.Add(point3);
                         }
                         poly.polygonId = oFeature.GetFID();
-                        int filed = oFeature.GetFieldIndex("DKBH");
+                        int dkbhIndex = oFeature.GetFieldIndex("DKBH");
                         int jzgdIndex = oFeature.GetFieldIndex("JZGD");
                         int yddmIndex = oFeature.GetFieldIndex("YDDM");
-                        if (filed != -1)
+                        if (dkbhIndex != -1)
                         {
-                            poly.dxbh = oFeature.GetFieldAsString(filed);
+                            poly.dxbh = oFeature.GetFieldAsString(dkbhIndex);
 
                         }
                         if (jzgdIndex != -1)
@@ -1602,8 +1602,8 @@ namespace ShpLib
             for (int i = 0; i < fieldCount; i++)
             {
                 FieldDefn oField = oFeature.GetFieldDefnRef(i);
-                string fear = oField.GetName();
-                if (fear == "NAME")
+                string fieldName = oField.GetName();
+                if (fieldName == "NAME")
                     fieldIndexOfName = i;
             }
 
