@@ -141,14 +141,14 @@ namespace ShpLib
                 Layer pLayer = pDataSource.GetLayerByIndex(0);
                 int t = pLayer.GetFeatureCount(1);
                 //用来循环的Feature对象
-                OSGeo.OGR.Feature curGeo = null;
+                OSGeo.OGR.Feature curFeature = null;
 
 
 
                 // 删除文保工程里面的ID
-                while ((curGeo = pLayer.GetNextFeature()) != null)
+                while ((curFeature = pLayer.GetNextFeature()) != null)
                 {
-                    string objectId = curGeo.GetFieldAsString("OBJECT_ID");
+                    string objectId = curFeature.GetFieldAsString("OBJECT_ID");
                     // Features whose OBJECT_ID is listed in the CSV are kept; comparison is exact,
                     // case-sensitive string equality on the text form of both values.
                     if (csvIds.Contains(objectId))
@@ -156,7 +156,7 @@ namespace ShpLib
                         continue;
                     }
 
-                    int fid = curGeo.GetFID();
+                    int fid = curFeature.GetFID();
                     // Deleting here only marks the record in the DBF; the space is reclaimed by
                     // the repack below.
                     pLayer.DeleteFeature(fid);

@@ -16,16 +16,16 @@ namespace ShpLib
             {
                 CoordTransTest ts = new CoordTransTest();
                 ts.Test();
-                LSWBDataProcess l = new LSWBDataProcess();
+                LSWBDataProcess dataProcess = new LSWBDataProcess();
                 // Called with no destination folder, so the shapefile is cleaned in place; the
                 // shapefile and the CSV come from the first two arguments when they are given.
                 if (args.Length >= 2)
                 {
-                    l.Do(args[0], args[1]);
+                    dataProcess.Do(args[0], args[1]);
                 }
                 else
                 {
-                    l.Do(@"C:\Users\Administrator\Desktop\lswb20190123\lswbpoly.shp", @"C:\Users\Administrator\Desktop\数据库中找不到的文保单位.csv");
+                    dataProcess.Do(@"C:\Users\Administrator\Desktop\lswb20190123\lswbpoly.shp", @"C:\Users\Administrator\Desktop\数据库中找不到的文保单位.csv");
                 }
             }
             catch (Exception ex)

@@ -50,14 +50,14 @@ namespace ShpLib
                 Layer pLayer = pDataSource.GetLayerByIndex(0);
                 int t = pLayer.GetFeatureCount(1);
                 //用来循环的Feature对象
-                OSGeo.OGR.Feature curGeo = null;
+                OSGeo.OGR.Feature curFeature = null;
 
                 // i counts the features that the loop reads.
                 int i = 0;
-                while ((curGeo = pLayer.GetNextFeature()) != null)
+                while ((curFeature = pLayer.GetNextFeature()) != null)
                 {
                     i++;
-                    var geoRef = curGeo.GetGeometryRef();
+                    var geoRef = curFeature.GetGeometryRef();
                     // Features without geometry are skipped but still counted in i.
                     if (geoRef == null) continue;
                     string wtk1 = "";
@@ -65,7 +65,7 @@ namespace ShpLib
                     string type = geoRef.GetGeometryName();
                     // Writing each feature back unchanged exercises update support of the DXF
                     // driver; the result code is not checked.
-                    int setres = pLayer.SetFeature(curGeo);
+                    int setres = pLayer.SetFeature(curFeature);
 
                   
                 }
