@@ -277,7 +277,7 @@ namespace OSGeo.OGR
 
         public static HandleRef getCPtr(Feature feature)
         {
-            return feature == null ? new HandleRef(null, IntPtr.Zero) : new HandleRef(feature, feature.handle);
+            return new HandleRef(feature, feature.handle);
         }
 
         public int GetFieldIndex(string name)
